@@ -1,0 +1,193 @@
+using UnityEngine;
+using System.Collections;
+using System;
+using UnityEngine.Networking;
+using System.Globalization;
+
+namespace Pet
+{
+	public class InternetTime : MonoBehaviour
+    {
+        /// <summary>
+        /// Needs a live MonoBehaviour to run the request coroutine on; the callback fires later,
+        /// after the response arrives.
+        /// </summary>
+        public static void GetInternetTimeSafe(MonoBehaviour instance, Action<DateTime> callback)
+        {
+            instance.StartCoroutine(SetRequest(callback));
+        }
+
+        static IEnumerator SetRequest(Action<DateTime> callback)
+        {
+            UnityWebRequest www = new UnityWebRequest("http://www.google.com");
+            www.downloadHandler = new DownloadHandlerBuffer();
+
+            // Waits for the response before reading headers; the date header only exists once the
+            // request has completed.
+            yield return www.Send();
+            DateTime dt;
+
+
+            if (www.isError)
+            {
+                // On a network error, local device time is used instead, so the callback always
+                // receives a value.
+                dt = DateTime.Now;
+                Debug.Log(www.error);
+            }
+            else
+            {
+                // Parses the HTTP Date header, for example "Mon, 05 Jan 2015 10:00:00 GMT", as
+                // UTC; a header in any other format makes ParseExact throw.
+                dt = DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+            }
+
+            if (callback != null)
+            {
+                callback(dt);
+            }
+        }
+
+
+        /// <summary>
+        /// Returns local time whenever no header can be read or parsing throws.
+        /// </summary>
+        public static DateTime GetInternetTimeFast()
+        {
+            try
+            {
+                string ddd = "http://www.google.com";
+
+                UnityWebRequest www = new UnityWebRequest(ddd);
+                www.downloadHandler = new DownloadHandlerBuffer();
+
+                if (www.isError)
+                {
+                    Debug.Log(www.error);
+                }
+                else
+                {
+                    Debug.Log(1);
+                    return DateTime.ParseExact(www.GetResponseHeader("date"), "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+                }
+            }
+
+            catch (Exception e)
+            {
+                Debug.Log("Message: " + e.Message);
+            }
+
+            return DateTime.Now;
+        }
+
+        /// <summary>
+        /// The callback runs only if nothing throws first; an exception is logged and the callback
+        /// is skipped.
+        /// </summary>
+        public static void GetInternetTimeFast(Action<DateTime> callback)
+        {
+            DateTime dt = DateTime.Now;
+
+            try
+            {
+                string url = "http://www.google.com";
+
+                WWWForm form = new WWWForm();
+
+                WWW www = new WWW(url, form);
+                if (www.error != null)
+                {
+                    print(www.error);
+                }
+                else
+                {
+                    print(www.text);
+                    dt = DateTime.ParseExact(www.responseHeaders["date"], "ddd, dd MMM yyyy HH:mm:ss 'GMT'", CultureInfo.InvariantCulture.DateTimeFormat, DateTimeStyles.AssumeUniversal);
+                }
+
+                if (callback != null)
+                {
+                    callback(dt);
+                }
+            }
+
+            catch (Exception e)
+            {
+                Debug.Log("Message: " + e.Message);
+            }
+        }
+
+
+        /// <summary>
+        /// Counts seconds since DateTime.MinValue; the cast to int overflows for present-day dates,
+        /// which are about 6.3e10 seconds past that point.
+        /// </summary>
+        public static int DateTimeToSeconds(DateTime dateTime)
+        {
+            return (int)dateTime.Subtract(DateTime.MinValue).TotalSeconds;
+        }
+
+        /// <summary>
+        /// Blocks the calling thread until the server responds or the request fails; only a 2xx
+        /// status, tested here as 200 to 298, counts as connected.
+        /// </summary>
+        public static bool CheckInternetConnection()
+        {
+            string HtmlText = "http://www.google.com";
+            System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(HtmlText);
+
+            try
+            {
+                using (var response = (System.Net.HttpWebResponse)Request.GetResponse())
+                {
+                    bool b = ((int)response.StatusCode < 299) && ((int)response.StatusCode >= 200);
+
+                    if (b)
+                    {
+                        return true;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.Message);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Like CheckInternetConnection, but the callback runs only on success, before true is
+        /// returned.
+        /// </summary>
+        public static bool CheckInternetConnectionCallback(Action callback)
+        {
+            string HtmlText = "http://www.google.com";
+            System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(HtmlText);
+
+            try
+            {
+                using (var response = (System.Net.HttpWebResponse)Request.GetResponse())
+                {
+                    bool b = ((int)response.StatusCode < 299) && ((int)response.StatusCode >= 200);
+
+                    if (b)
+                    {
+                        if (callback != null)
+                        {
+                            callback();
+                        }
+
+                        return true;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.Message);
+            }
+
+            return false;
+        }
+    }
+}
