@@ -90,6 +90,7 @@ public class CustomTimeBasedItem : TimeBasedItem {
 				rewardType = TypeOfReward.Free;
 				state = RouletteState.Crystals;
 				videoButton.SetActive(false);
+				crystalsButton.SetActive(true);
 				rouletteScript.theButton.enabled = true;
 				rouletteScript.theButton.enabled = false;	
 			}

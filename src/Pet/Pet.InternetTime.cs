@@ -9,6 +9,11 @@ namespace Pet
 	public class InternetTime : MonoBehaviour
     {
         /// <summary>
+        /// The address whose Date header gives the time; the host points it at this machine.
+        /// </summary>
+        public static string url = "http://www.google.com";
+
+        /// <summary>
         /// Needs a live MonoBehaviour to run the request coroutine on; the callback fires later,
         /// after the response arrives.
         /// </summary>
@@ -19,7 +24,7 @@ namespace Pet
 
         static IEnumerator SetRequest(Action<DateTime> callback)
         {
-            UnityWebRequest www = new UnityWebRequest("http://www.google.com");
+            UnityWebRequest www = new UnityWebRequest(url);
             www.downloadHandler = new DownloadHandlerBuffer();
 
             // Waits for the response before reading headers; the date header only exists once the
@@ -56,7 +61,7 @@ namespace Pet
         {
             try
             {
-                string ddd = "http://www.google.com";
+                string ddd = url;
 
                 UnityWebRequest www = new UnityWebRequest(ddd);
                 www.downloadHandler = new DownloadHandlerBuffer();
@@ -90,8 +95,6 @@ namespace Pet
 
             try
             {
-                string url = "http://www.google.com";
-
                 WWWForm form = new WWWForm();
 
                 WWW www = new WWW(url, form);
@@ -133,7 +136,7 @@ namespace Pet
         /// </summary>
         public static bool CheckInternetConnection()
         {
-            string HtmlText = "http://www.google.com";
+            string HtmlText = url;
             System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(HtmlText);
 
             try
@@ -162,7 +165,7 @@ namespace Pet
         /// </summary>
         public static bool CheckInternetConnectionCallback(Action callback)
         {
-            string HtmlText = "http://www.google.com";
+            string HtmlText = url;
             System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(HtmlText);
 
             try

@@ -1,0 +1,10 @@
+namespace Pet
+{
+	public enum DailyRewardType
+	{
+		Money,
+		Crystals,
+		GameItem,
+		Custom
+	}
+}

@@ -1,0 +1,8 @@
+namespace Pet
+{
+	public enum TableGridType
+	{
+		Vertical,
+		Custom
+	}
+}

@@ -1,0 +1,6 @@
+public enum TimeCountType
+{
+	Both,
+	InGame,
+	Offline
+}

@@ -1,0 +1,8 @@
+public enum TimeCounterType
+{
+	None,
+	InHelixGame,
+	InSlimeRoadGame,
+	InGameHG,
+	InTowerHit
+}

@@ -1,0 +1,7 @@
+public enum TypeOfReward
+{
+	Free,
+	Video,
+	Nomoney,
+	Hint
+}
