@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -23,7 +25,19 @@ public class RecordInfo : MonoBehaviour {
 		placeLabel.text = (place + 1).ToString();
 	}
 
+	/// <summary>
+	/// Puts the rows of the table in order of place, tied rows keeping their order, so that each
+	/// row's sibling index is its place whatever order the rows are set in.
+	/// </summary>
 	public void SetBySibling(){
-		transform.SetSiblingIndex(place);
+		Transform table = transform.parent;
+		List<RecordInfo> rows = new List<RecordInfo>();
+		for (int i = 0; i < table.childCount; i++) {
+			rows.Add(table.GetChild(i).GetComponent<RecordInfo>());
+		}
+		rows = rows.OrderBy(r => r.place).ToList();
+		for (int i = 0; i < rows.Count; i++) {
+			rows[i].transform.SetSiblingIndex(i);
+		}
 	}
 }

@@ -22,8 +22,6 @@ namespace GoogleMobileAds.Api
 
 	public class Reward : EventArgs
 	{
-		public string Type;
-		public double Amount;
 	}
 
 	public abstract class Ad
@@ -68,7 +66,7 @@ namespace GoogleMobileAds.Api
 
 		protected override void Watched()
 		{
-			if (OnAdRewarded != null) OnAdRewarded(this, new Reward { Type = "reward", Amount = 1 });
+			if (OnAdRewarded != null) OnAdRewarded(this, new Reward());
 		}
 	}
 

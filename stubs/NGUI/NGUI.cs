@@ -68,7 +68,6 @@ public class UIButton : MonoBehaviour
 
 public class UIGrid : MonoBehaviour
 {
-	public float cellWidth = 200f;
 	public float cellHeight = 200f;
 
 	public void Reposition()

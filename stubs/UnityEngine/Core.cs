@@ -94,8 +94,6 @@ namespace UnityEngine
 		{
 			return new Vector3(Mathf.Lerp(a.x, b.x, t), Mathf.Lerp(a.y, b.y, t), Mathf.Lerp(a.z, b.z, t));
 		}
-
-		public override string ToString() { return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z); }
 	}
 
 	public struct Quaternion
@@ -107,8 +105,7 @@ namespace UnityEngine
 
 	public enum SleepTimeout
 	{
-		NeverSleep = -1,
-		SystemSetting = -2
+		NeverSleep = -1
 	}
 
 	public static class Screen

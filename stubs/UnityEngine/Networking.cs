@@ -9,7 +9,6 @@ namespace UnityEngine.Networking
 {
 	public class DownloadHandler
 	{
-		public string text { get; internal set; }
 	}
 
 	public class DownloadHandlerBuffer : DownloadHandler
@@ -53,7 +52,6 @@ namespace UnityEngine.Networking
 			try
 			{
 				response = request.GetAwaiter().GetResult();
-				if (downloadHandler != null) downloadHandler.text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
 			}
 			catch (Exception e)
 			{
