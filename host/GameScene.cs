@@ -166,13 +166,6 @@ public static class GameScene
 		row.currencyTweenScale.enabled = false;
 		row.completeObject = Label("Complete", row.transform, "Complete!", false).gameObject;
 
-		DailyRewardItemMono cell = Add<DailyRewardItemMono>("DayCell", prefabs);
-		cell.rewardIcon = Add<UI2DSprite>("Icon", cell.transform);
-		cell.rewardValueLabel = Label("Value", cell.transform);
-		cell.dayLabel = Label("Day", cell.transform);
-		cell.claimedBg = Label("Claimed", cell.transform, "Claimed", false).gameObject;
-		cell.activeBg = Label("Active", cell.transform, "Today", false).gameObject;
-
 		RoulettePrize prize = Add<RoulettePrize>("Prize", prefabs);
 		prize.portrait = Add<UI2DSprite>("Icon", prize.transform);
 		prize.text = Label("Amount", prize.transform);
@@ -524,14 +517,23 @@ public static class GameScene
 		daily.useOpenButton = true;
 		daily.closeDailyRewardContainerOnStart = true;
 		daily.rewardsPeriod = DailyRewardsPeriod.Week;
-		daily.generateDailyRewards = true;
-		daily.mainGeneratedRewardType = DailyRewardType.Money;
-		daily.useUIGenerator = true;
-		daily.rewardItemPrefab = cell.gameObject;
+		// The cells and the rewards stand in the scene, one for one: a generated list would be empty
+		// when a missed day resets the streak before the first cells are made.
 		daily.useTable = true;
 		daily.uiTableScript = Add<UITable>("Days", daily.dailyRewardContainer.transform);
-		daily.rewardItemsContainer = daily.uiTableScript.gameObject;
-		daily.cocScript = daily.rewardItemsContainer.AddComponent<UICenterOnChild>();
+		for (int day = 1; day <= 7; day++)
+		{
+			DailyRewardItemMono cell = Add<DailyRewardItemMono>("Day" + day, daily.uiTableScript.transform);
+			cell.rewardIcon = Add<UI2DSprite>("Icon", cell.transform);
+			cell.rewardValueLabel = Label("Value", cell.transform);
+			cell.dayLabel = Label("Day", cell.transform);
+			cell.claimedBg = Label("Claimed", cell.transform, "Claimed", false).gameObject;
+			cell.activeBg = Label("Active", cell.transform, "Today", false).gameObject;
+			daily.rewardItemsMono.Add(cell);
+			DailyRewardType type = day < 7 ? DailyRewardType.Money : DailyRewardType.Crystals;
+			daily.dailyRewards.Add(new DailyRewardItem { name = "Day" + day, rewardType = type, rewardValue = day < 7 ? (50 + 50 * day).ToString() : "10" });
+		}
+		daily.cocScript = daily.uiTableScript.gameObject.AddComponent<UICenterOnChild>();
 		daily.debugCoundownLabel = Label("Countdown", daily.dailyRewardContainer.transform);
 		daily.claimButton = Clickable<ClaimButton>("Claim", daily.dailyRewardContainer.transform);
 		daily.claimButton.buttonSprite = daily.claimButton.gameObject.AddComponent<UI2DSprite>();
@@ -584,6 +586,7 @@ public static class GameScene
 		Transform sounds = Obj("Sounds", managers).transform;
 		gc.soundBuy = Add<AudioSource>("Buy", sounds);
 		gc.soundClick = Add<AudioSource>("Click", sounds);
+		gc.soundClick.clip = new AudioClip("Click", 0.2f);
 		gc.soundLose = Add<AudioSource>("Lose", sounds);
 		gc.soundWin = Add<AudioSource>("Win", sounds);
 		gc.soundReady = Add<AudioSource>("Ready", sounds);

@@ -93,7 +93,7 @@ public static class Host
 	public static string PathOf(GameObject go)
 	{
 		string path = go.name;
-		for (Transform t = go.transform.parent; t != null && t.parent != null; t = t.parent) path = t.name + "/" + path;
+		for (Transform t = go.transform.parent; t != null; t = t.parent) path = t.name + "/" + path;
 		return path;
 	}
 
