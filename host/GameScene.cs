@@ -111,7 +111,7 @@ public static class GameScene
 
 		// Pictures, presets and the prefabs the scripts instantiate
 		int pictureCount = 0;
-		Func<string, int, int, GameObject> preset = (name, pictures, price) =>
+		Action<string, int, int> preset = (name, pictures, price) =>
 		{
 			ArtPreset art = Add<ArtPreset>(name, prefabs);
 			art.shopPreset = art.gameObject.AddComponent<ShopPreset>();
@@ -137,7 +137,6 @@ public static class GameScene
 				art.toyPrefabs[p] = toy.gameObject;
 			}
 			Resources.Register(name, art.gameObject);
-			return art.gameObject;
 		};
 		preset("ArtPreset1", 3, 0);
 		preset("ArtPreset2", 2, 1000);
@@ -584,15 +583,19 @@ public static class GameScene
 		gc.songGame.clip = gc.songs[0];
 		gc.songGame.gameObject.AddComponent<GameSoundMixer>().audioSource = gc.songGame;
 		Transform sounds = Obj("Sounds", managers).transform;
-		gc.soundBuy = Add<AudioSource>("Buy", sounds);
-		gc.soundClick = Add<AudioSource>("Click", sounds);
-		gc.soundClick.clip = new AudioClip("Click", 0.2f);
-		gc.soundLose = Add<AudioSource>("Lose", sounds);
-		gc.soundWin = Add<AudioSource>("Win", sounds);
-		gc.soundReady = Add<AudioSource>("Ready", sounds);
-		gc.soundTick = Add<AudioSource>("Tick", sounds);
-		gc.soundTimeOff = Add<AudioSource>("TimeOff", sounds);
-		gc.soundLevelUp = Add<AudioSource>("LevelUp", sounds);
+		Func<string, AudioSource> sound = name =>
+		{
+			AudioSource source = Add<AudioSource>(name, sounds);
+			source.clip = new AudioClip(name, 0.5f);
+			return source;
+		};
+		gc.soundClick = sound("Click");
+		gc.soundLose = sound("Lose");
+		gc.soundWin = sound("Win");
+		gc.soundReady = sound("Ready");
+		gc.soundTick = sound("Tick");
+		gc.soundTimeOff = sound("TimeOff");
+		gc.soundLevelUp = sound("LevelUp");
 
 		// Loading screen, kept across scene loads
 		GameObject loadingRoot = Obj("LoadingScreen", null, false);
