@@ -57,6 +57,14 @@ public static class GameScene
 		return popup;
 	}
 
+	/// <summary>A hidden dialog with its Close button.</summary>
+	static GameObject Dialog(string name, Transform parent, Action close)
+	{
+		GameObject dialog = Obj(name, parent, false);
+		Button("Close", dialog.transform, close);
+		return dialog;
+	}
+
 	static Sprite Blank(string name)
 	{
 		return new Sprite { name = name };
@@ -286,44 +294,36 @@ public static class GameScene
 		Popup("Great", ui.levelupScreen.transform, null, ui.levelupScreen);
 
 		// Coin dialogs
-		rvc.rewardDialogUI = Obj("RewardDialog", uiRoot, false);
+		rvc.rewardDialogUI = Dialog("RewardDialog", uiRoot, rvc.CloseRewardDialog);
 		rvc.rewardAmountLabel = Label("Amount", rvc.rewardDialogUI.transform);
 		Button("Watch", rvc.rewardDialogUI.transform, rvc.RewardDialogYesInspector);
-		Button("Close", rvc.rewardDialogUI.transform, rvc.CloseRewardDialog);
-		rvc.rewardDialogUIFree = Obj("FreeDialog", uiRoot, false);
+		rvc.rewardDialogUIFree = Dialog("FreeDialog", uiRoot, rvc.CloseRewardDialog);
 		rvc.rewardAmountLabelFree = Label("Amount", rvc.rewardDialogUIFree.transform);
 		Button("Take", rvc.rewardDialogUIFree.transform, rvc.RewardDialogYesInspector);
-		Button("Close", rvc.rewardDialogUIFree.transform, rvc.CloseRewardDialog);
 		rvc.simpleLockUI = Obj("SimpleLockUI", uiRoot, false);
 		rvc.shopLockUI = Obj("ShopLockUI", uiRoot, false);
-		rvc.simpleLockDialogUI = Obj("SimpleLockDialog", uiRoot, false);
+		rvc.simpleLockDialogUI = Dialog("SimpleLockDialog", uiRoot, rvc.CloseSimpleLockDialog);
 		Button("WatchToUnlock", rvc.simpleLockDialogUI.transform, rvc.SimpleLockDialogYes);
-		Button("Close", rvc.simpleLockDialogUI.transform, rvc.CloseSimpleLockDialog);
-		rvc.shopLockDialogUI = Obj("ShopLockDialog", uiRoot, false);
+		rvc.shopLockDialogUI = Dialog("ShopLockDialog", uiRoot, rvc.CloseShopLockDialog);
 		rvc.currentLockItemPriceLabel = Label("Price", rvc.shopLockDialogUI.transform);
 		rvc.buyPriceLabel = Label("Cost", rvc.shopLockDialogUI.transform);
 		Button("Buy", rvc.shopLockDialogUI.transform, rvc.ShopLockDialogYes);
-		Button("Close", rvc.shopLockDialogUI.transform, rvc.CloseShopLockDialog);
-		rvc.noMoneyDialogUI = Obj("NoMoneyDialog", uiRoot, false);
+		rvc.noMoneyDialogUI = Dialog("NoMoneyDialog", uiRoot, rvc.CloseShopLockDialog);
 		Label("Text", rvc.noMoneyDialogUI.transform, "Not enough coins");
 		Timer(Add<TimeBasedItem>("NoMoneyVideo", rvc.noMoneyDialogUI.transform), 4, TypeOfReward.Nomoney, 0f);
-		Button("Close", rvc.noMoneyDialogUI.transform, rvc.CloseShopLockDialog);
 		rvc.currency = 1000;
 		rvc.useCustomCurrency = true;
 		rvc.autogenerateShopPrices = true;
 
 		// Crystal dialogs
-		ccc.rewardDialogUI = Obj("CrystalRewardDialog", uiRoot, false);
+		ccc.rewardDialogUI = Dialog("CrystalRewardDialog", uiRoot, ccc.CloseRewardDialog);
 		ccc.rewardRewardLabel = Label("Amount", ccc.rewardDialogUI.transform);
 		Button("Watch", ccc.rewardDialogUI.transform, ccc.RewardDialogYes);
-		Button("Close", ccc.rewardDialogUI.transform, ccc.CloseRewardDialog);
-		ccc.buyDialogUI = Obj("CrystalBuyDialog", uiRoot, false);
+		ccc.buyDialogUI = Dialog("CrystalBuyDialog", uiRoot, ccc.CloseBuyDialog);
 		ccc.buyPriceLabel = Label("Price", ccc.buyDialogUI.transform);
 		Button("Buy", ccc.buyDialogUI.transform, ccc.BuyDialogYes);
-		Button("Close", ccc.buyDialogUI.transform, ccc.CloseBuyDialog);
-		ccc.noCrystalsDialogUI = Obj("NoCrystalsDialog", uiRoot, false);
+		ccc.noCrystalsDialogUI = Dialog("NoCrystalsDialog", uiRoot, ccc.CloseNoCrystalsDialog);
 		Label("Text", ccc.noCrystalsDialogUI.transform, "Not enough crystals");
-		Button("Close", ccc.noCrystalsDialogUI.transform, ccc.CloseNoCrystalsDialog);
 
 		// Shop: picture categories, packs, avatars and avatar parts
 		GameObject shopWindow = Obj("Shop", uiRoot, false);
@@ -509,9 +509,8 @@ public static class GameScene
 
 		// Daily rewards
 		daily.dailyRewardContainer = Obj("DailyRewards", uiRoot, false);
-		daily.offlineDialog = Obj("OfflineDialog", uiRoot, false);
+		daily.offlineDialog = Dialog("OfflineDialog", uiRoot, daily.CloseRewardsWindow);
 		Label("Text", daily.offlineDialog.transform, "No connection");
-		Button("Close", daily.offlineDialog.transform, daily.CloseRewardsWindow);
 		daily.openButton = menu.transform.Find("DailyButton").gameObject;
 		daily.useOpenButton = true;
 		daily.closeDailyRewardContainerOnStart = true;

@@ -13,14 +13,12 @@ public class Painter : MonoBehaviour {
 
 	bool isEraser;
 	Color currentColor = Color.white;
-	ColorItem currentItem;
 
 	public void SetEraser(bool eraser){
 		isEraser = eraser;
 	}
 
 	public void SetColor(ColorItem item, Color col){
-		currentItem = item;
 		currentColor = col;
 	}
 

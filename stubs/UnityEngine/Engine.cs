@@ -329,8 +329,7 @@ namespace UnityEngine
 		{
 			object wait = co.wait;
 			if (wait == null) return true;
-			if (wait is WaitForSeconds ws) return Time.time >= co.resumeAt - 0.0001f;
-			if (wait is WaitForSecondsRealtime wr) return Time.time >= co.resumeAt - 0.0001f;
+			if (wait is WaitForSeconds || wait is WaitForSecondsRealtime) return Time.time >= co.resumeAt - 0.0001f;
 			if (wait is Coroutine inner) return inner.done;
 			if (wait is AsyncOperation op) return op.isDone;
 			return !(wait is WaitForEndOfFrame);
