@@ -61,6 +61,7 @@ public static class GameScene
 	static GameObject Dialog(string name, Transform parent, Action close)
 	{
 		GameObject dialog = Obj(name, parent, false);
+		dialog.AddComponent<Cover>();
 		Button("Close", dialog.transform, close);
 		return dialog;
 	}
@@ -412,7 +413,7 @@ public static class GameScene
 				part.lockItem = lockItem;
 				partLists[k][i] = part;
 			}
-			if (list.listItems.Count == partLists[k].Length) rvc.lockItems.Add(list);
+			if (list.listItems.Count > 0) rvc.lockItems.Add(list);
 		}
 		avatars.partsHair = partLists[0];
 		avatars.partsEyes = partLists[1];
@@ -572,12 +573,13 @@ public static class GameScene
 		gc.namesdictionary = new[] { Add<NickNames>("Names", managers) };
 		gc.namesdictionary[0].names = new[] { "Alex", "Bella", "Chen", "Dana", "Emil", "Farah", "Goro", "Hana", "Ivan", "Jade" };
 		gc.placeBonuses = new[] { 100, 50, 25, 0 };
-		gc.levelupRewards = new[] { 0, 0, 100, 150, 200, 250, 300, 350, 400, 450 };
+		gc.levelupRewards = new[] { 0, 0, 100, 150, 200, 250, 300, 350, 375, 400 };
 		gc.coolTexts = new[] { "Cool!", "Great!", "Nice!" };
 		gc.songs = new[] { new AudioClip("GameSong1", 60f), new AudioClip("GameSong2", 45f) };
 		Transform music = Obj("Music", managers).transform;
 		gc.songMenu = Add<AudioSource>("MenuMusic", music);
 		gc.songMenu.clip = new AudioClip("MenuSong", 90f);
+		gc.songMenu.loop = true;
 		gc.songGame = Add<AudioSource>("GameMusic", music);
 		gc.songGame.clip = gc.songs[0];
 		gc.songGame.gameObject.AddComponent<GameSoundMixer>().audioSource = gc.songGame;
@@ -604,6 +606,11 @@ public static class GameScene
 		loading.loadingLabel = Label("Text", loading.loadingScreen.transform);
 		loading.progressBarUI = Add<UI2DSprite>("Bar", loading.loadingScreen.transform);
 		loading.progressPercentLabelUI = Label("Percent", loading.loadingScreen.transform);
+
+		// What covers the screen when shown takes every click; the dialogs are marked where they are made.
+		foreach (GameObject panel in new[] { ui.findingScreen, ui.loadingScreen, gc.blockHome, ui.finalScreen, ui.levelupScreen, ui.homeConfirmation,
+			ui.tipConfirmation, shopWindow, achievements.achievementsWindow, wheelWindow, daily.dailyRewardContainer, piggy, rate.dialogContainer })
+			panel.AddComponent<Cover>();
 
 		root.SetActive(true);
 		loadingRoot.SetActive(true);

@@ -35,14 +35,16 @@ public static class Host
 		switch (parts[0])
 		{
 			case "click":
-				GameObject target = Find(arg, go => Clickable(go));
+				Engine.StartPending();
+				GameObject target = Find(arg, go => Clickable(go) && OnTop(go));
 				if (target == null) return "Nothing to click named " + arg;
 				target.SendMessage("OnClick");
 				Engine.RunFrame(FrameTime);
 				return "";
 			case "type":
+				Engine.StartPending();
 				string[] nameText = (arg ?? "").Split(new[] { ' ' }, 2);
-				GameObject field = Find(nameText[0], go => go.GetComponent<UIInput>() != null);
+				GameObject field = Find(nameText[0], go => go.GetComponent<UIInput>() != null && OnTop(go));
 				if (field == null) return "No input field named " + nameText[0];
 				UIInput input = field.GetComponent<UIInput>();
 				input.value = nameText.Length > 1 ? nameText[1] : "";
@@ -74,6 +76,16 @@ public static class Host
 	{
 		Collider c = go.GetComponent<Collider>();
 		return c != null && c.enabled;
+	}
+
+	/// <summary>Whether go lies inside the most recently shown cover, or no cover is shown.</summary>
+	static bool OnTop(GameObject go)
+	{
+		if (Cover.shown.Count == 0) return true;
+		Transform top = Cover.shown[Cover.shown.Count - 1].transform;
+		for (Transform t = go.transform; t != null; t = t.parent)
+			if (t == top) return true;
+		return false;
 	}
 
 	static IEnumerable<GameObject> All()

@@ -88,7 +88,7 @@ public class EconomyTests : Session
 		Run("click ShopButton", "click Frame2", "click BuyFrame");
 		Assert.True(Shown("NoCrystalsDialog"));
 		Assert.False(Shown("CrystalBuyDialog"));
-		Run("click NoCrystalsDialog/Close");
+		Run("click NoCrystalsDialog/Close", "click Shop/Close");
 
 		Run("click FreeCrystals");
 		Assert.Equal("100", Text("CrystalRewardDialog/Amount"));
@@ -98,7 +98,7 @@ public class EconomyTests : Session
 		Assert.False(Shown("CrystalRewardDialog"));
 		Assert.Equal("9m:59s", Text("FreeCrystals/Timer"));
 
-		Run("click BuyFrame", "click CrystalBuyDialog/Buy");
+		Run("click ShopButton", "click Frame2", "click BuyFrame", "click CrystalBuyDialog/Buy");
 		Assert.Equal(90, Crystals);
 		Assert.False(Shown("Frame2/Lock"));
 		Assert.Equal("Frame2", AvatarManager.Instance.origFrame.sprite2D.name);

@@ -235,6 +235,7 @@ public class MetaTests : Session
 		Restart(() => PlayerPrefs.SetFloat("RateDialogReminderLastDate", 200f));
 		WinRound();
 		Assert.True(Shown("RateWindow"));
+		Run("click Great");
 		StringWriter output = new StringWriter();
 		TextWriter console = Console.Out;
 		Console.SetOut(output);

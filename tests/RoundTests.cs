@@ -214,6 +214,21 @@ public class RoundTests : Session
 	}
 
 	[Fact]
+	public void AfterTimeTheRoundIsNeitherLeftNorScoredAgainAndPaysOnce()
+	{
+		StartRound();
+		Run("wait 60");
+		Assert.Equal("Time!", Text("Game/Timer"));
+		int coins = Coins;
+		foreach (string name in new[] { "Home", "Leave", "Done" })
+			Assert.Equal("Nothing to click named " + name, Host.Run("click " + name));
+		Run("wait 5");
+		Assert.True(Shown("Final"));
+		Assert.Equal(1, PlayerPrefs.GetInt("TotalGames"));
+		Assert.Equal(coins + Game.placeBonuses[Game.records[0].transform.GetSiblingIndex()], Coins);
+	}
+
+	[Fact]
 	public void GameMusicFadesAndChangesTrackNearTheEnd()
 	{
 		Assert.True(Game.songMenu.isPlaying);

@@ -1,5 +1,6 @@
 // Stand-in for the engine's audio: clips with a length and sources that play them. Nothing is
-// heard; a playing source's time advances with the frames and it stops at the clip's end.
+// heard; a playing source's time advances with the frames and it stops at the clip's end,
+// or starts over when it loops.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,6 +24,7 @@ namespace UnityEngine
 		public float volume = 1f;
 		public float time;
 		public float spatialBlend = 1f;
+		public bool loop;
 
 		public bool isPlaying { get { return playing.Contains(this); } }
 
@@ -52,7 +54,9 @@ namespace UnityEngine
 					continue;
 				}
 				source.time += deltaTime;
-				if (source.time >= source.clip.length) source.Stop();
+				if (source.time < source.clip.length) continue;
+				if (source.loop) source.time -= source.clip.length;
+				else source.Stop();
 			}
 		}
 	}

@@ -60,14 +60,7 @@ namespace UnityEngine
 			Time.deltaTime = deltaTime;
 			Time.time += deltaTime;
 			AudioSource.Advance(deltaTime);
-			foreach (MonoBehaviour mb in behaviours.ToArray())
-			{
-				if (mb.live && !mb.started && !mb.destroyed)
-				{
-					mb.started = true;
-					Call(mb, "Start");
-				}
-			}
+			StartPending();
 			Broadcast("Update");
 			foreach (Coroutine co in coroutines.ToArray())
 				if (!co.done && co.stepFrame < frameCount && Ready(co)) Step(co);
@@ -91,6 +84,19 @@ namespace UnityEngine
 					loadingScene = null;
 					loadOperation.progress = 1f;
 					loadOperation.isDone = true;
+				}
+			}
+		}
+
+		/// <summary>Runs Start on each behaviour that has become active and not yet started, as before a frame's input.</summary>
+		public static void StartPending()
+		{
+			foreach (MonoBehaviour mb in behaviours.ToArray())
+			{
+				if (mb.live && !mb.started && !mb.destroyed)
+				{
+					mb.started = true;
+					Call(mb, "Start");
 				}
 			}
 		}
