@@ -58,10 +58,6 @@ public class AdMob : MonoBehaviour
 
     void RequestInterstitial()
     {
-        if (interstitial != null)
-        {
-            interstitial.Destroy();
-        }
         interstitial = new InterstitialAd(interstitialId);
         interstitial.OnAdFailedToLoad += HandleAdFailedToLoad;
         interstitial.OnAdClosed += HandleInterstitialClosed;

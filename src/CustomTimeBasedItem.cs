@@ -81,6 +81,7 @@ public class CustomTimeBasedItem : TimeBasedItem {
 			{
 				rewardType = TypeOfReward.Video;
 				state = RouletteState.Video;
+				rouletteScript.coins = rouletteVideoShown;
 				videoButton.SetActive(true);
 				crystalsButton.SetActive(false);
 				rouletteScript.theButton.enabled = true;	

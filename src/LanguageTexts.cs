@@ -8,15 +8,13 @@ public class LanguageTexts : MonoBehaviour
 {
     public static LanguageTexts Instance;
 
-    public string fileName = "LanguageTexts";
-
     Dictionary<string, string> texts = new Dictionary<string, string>();
 
     void Awake()
     {
         Instance = this;
 
-        TextAsset file = Resources.Load<TextAsset>(fileName);
+        TextAsset file = Resources.Load<TextAsset>("LanguageTexts");
         foreach (string line in file.text.Split('\n'))
         {
             int separator = line.IndexOf('=');

@@ -32,7 +32,11 @@ public class LoadLevelOnClickAsync : MonoBehaviour
 		if (LoadingScreen.Instance) 
 		{
 			StartCoroutine (LoadingScreen.Instance.LabelUpdate ());
-			yield return async;
+			while (!async.isDone)
+			{
+				LoadingScreen.Instance.UpdateProgress (async.progress);
+				yield return null;
+			}
 		}
 	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's brush: paints the chosen colour, or blank white with the eraser, on a clicked
-/// segment while active, and keeps each change for Undo.
+/// segment while active, and keeps each change for Undo, which also works only while active.
 /// </summary>
 public class Painter : MonoBehaviour {
 
@@ -31,7 +31,7 @@ public class Painter : MonoBehaviour {
 	}
 
 	public void Undo(){
-		if (history.Count == 0) {
+		if (!isActive || history.Count == 0) {
 			return;
 		}
 		KeyValuePair<ToySegment, Color> last = history[history.Count - 1];

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -26,16 +25,20 @@ public class RecordInfo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Puts the rows of the table in order of place, tied rows keeping their order, so that each
-	/// row's sibling index is its place whatever order the rows are set in.
+	/// Puts the rows of the table in order of place, tied rows in their order in
+	/// GameController.records (the player's first), so that each row's sibling index is its place
+	/// whatever order the rows are set in.
 	/// </summary>
 	public void SetBySibling(){
-		Transform table = transform.parent;
+		RecordInfo[] records = GameController.Instance.records;
 		List<RecordInfo> rows = new List<RecordInfo>();
-		for (int i = 0; i < table.childCount; i++) {
-			rows.Add(table.GetChild(i).GetComponent<RecordInfo>());
+		for (int i = 0; i < records.Length; i++) {
+			int at = rows.Count;
+			while (at > 0 && rows[at - 1].place > records[i].place) {
+				at--;
+			}
+			rows.Insert(at, records[i]);
 		}
-		rows = rows.OrderBy(r => r.place).ToList();
 		for (int i = 0; i < rows.Count; i++) {
 			rows[i].transform.SetSiblingIndex(i);
 		}

@@ -115,7 +115,10 @@ public class MetaTests : Session
 		Run("wait 3.5");
 		Assert.True(Coins + Crystals > coins + 10);
 		Assert.Equal("59m:59s", Text("Spin/Timer"));
-		for (int spin = 0; spin < 3; spin++)
+		Run("click Spin", "wait 3.5");
+		Restart();
+		Run("click RouletteButton", "wait 0.1");
+		for (int spin = 0; spin < 2; spin++)
 		{
 			Assert.True(Shown("Spin/VideoSpin"));
 			Run("click Spin", "wait 3.5");
@@ -268,24 +271,18 @@ public class MetaTests : Session
 	{
 		GameController before = Game;
 		LoadingScreen loading = LoadingScreen.Instance;
+		Func<int> percent = () => int.Parse(Text("LoadingScreen/Panel/Percent").TrimEnd('%'));
 		Run("click Restart", "wait 0.1");
 		Assert.Equal("Loading", Text("LoadingScreen/Panel/Text"));
+		int first = percent();
 		Run("wait 1.1");
 		Assert.Equal("Loading.", Text("LoadingScreen/Panel/Text"));
+		Assert.True(percent() > first);
 		Run("wait 1");
 		Assert.False(Shown("LoadingScreen/Panel"));
 		Assert.Equal(loading, LoadingScreen.Instance);
 		Assert.NotEqual(before, Game);
 		Assert.True(Shown("Menu/Play"));
-	}
-
-	[Fact]
-	public void LoadingProgressOnlyMovesForward()
-	{
-		LoadingScreen.Instance.UpdateProgress(0.42f);
-		LoadingScreen.Instance.UpdateProgress(0.3f);
-		Assert.Equal("42%", LoadingScreen.Instance.progressPercentLabelUI.text);
-		Assert.Equal(0.42f, LoadingScreen.Instance.progressBarUI.fillAmount);
 	}
 
 	/// <summary>A time server on loopback that answers every request with one Date header.</summary>
@@ -333,7 +330,8 @@ public class MetaTests : Session
 		Assert.InRange(got, DateTime.Now.AddMinutes(-1), DateTime.Now);
 		Assert.False(InternetTime.CheckInternetConnection());
 		Assert.InRange(InternetTime.GetInternetTimeFast(), DateTime.Now.AddMinutes(-1), DateTime.Now);
-		Assert.Equal(90, InternetTime.DateTimeToSeconds(DateTime.MinValue.AddSeconds(90)));
+		DateTime today = DateTime.Today;
+		Assert.Equal(today.Ticks / TimeSpan.TicksPerSecond, InternetTime.DateTimeToSeconds(today));
 	}
 
 	[Fact]

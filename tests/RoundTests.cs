@@ -64,8 +64,8 @@ public class RoundTests : Session
 		Run("click Undo", "click Undo");
 		Assert.Equal(Color.white, first.mySprite.color);
 
-		Run("click Palette/1", "click Done", "click S1");
-		Assert.Equal(Color.white, first.mySprite.color);
+		Run("click Palette/1", "click S1", "click Eraser", "click Done", "click S1", "click Undo");
+		Assert.Equal(first.trueColor, first.mySprite.color);
 	}
 
 	[Fact]
@@ -161,7 +161,7 @@ public class RoundTests : Session
 	}
 
 	[Fact]
-	public void LevelsPastTheRewardTablePayFourHundredAndFiftyPerLevel()
+	public void LevelsPastTheRewardTablePayFourHundredPlusFiftyPerExtraLevel()
 	{
 		Restart(() =>
 		{
@@ -196,6 +196,12 @@ public class RoundTests : Session
 		Assert.Equal(new[] { "3", "1", "2", "4" }, Game.records.Select(r => r.placeLabel.text));
 		Assert.Equal(2, Game.records[0].transform.GetSiblingIndex());
 		Assert.Equal(0, PlayerPrefs.GetInt("TotalWins"));
+
+		Game.myCurrentPoints = 50;
+		Game.SetRecords();
+		coins = Coins;
+		Game.AddPlaceBonus();
+		Assert.Equal(coins + 100, Coins);
 	}
 
 	[Fact]

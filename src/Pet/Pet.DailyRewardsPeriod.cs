@@ -5,7 +5,6 @@ namespace Pet
 	/// </summary>
 	public enum DailyRewardsPeriod
 	{
-		Week = 7,
-		Month = 30
+		Week = 7
 	}
 }

@@ -122,12 +122,11 @@ namespace Pet
 
 
         /// <summary>
-        /// Counts seconds since DateTime.MinValue; the cast to int overflows for present-day dates,
-        /// which are about 6.3e10 seconds past that point.
+        /// Counts seconds since DateTime.MinValue.
         /// </summary>
-        public static int DateTimeToSeconds(DateTime dateTime)
+        public static long DateTimeToSeconds(DateTime dateTime)
         {
-            return (int)dateTime.Subtract(DateTime.MinValue).TotalSeconds;
+            return (long)dateTime.Subtract(DateTime.MinValue).TotalSeconds;
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace GoogleMobileAds.Api
 		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 		public event EventHandler<EventArgs> OnAdClosed;
 
-		protected void Load(string adUnitId)
+		protected void Load()
 		{
 			loaded = !AdService.noFill;
 			if (!loaded && OnAdFailedToLoad != null)
@@ -62,7 +62,7 @@ namespace GoogleMobileAds.Api
 
 		public event EventHandler<Reward> OnAdRewarded;
 
-		public void LoadAd(AdRequest request, string adUnitId) { Load(adUnitId); }
+		public void LoadAd(AdRequest request, string adUnitId) { Load(); }
 
 		protected override void Watched()
 		{
@@ -72,14 +72,8 @@ namespace GoogleMobileAds.Api
 
 	public class InterstitialAd : Ad
 	{
-		readonly string adUnitId;
+		public InterstitialAd(string adUnitId) { }
 
-		public InterstitialAd(string adUnitId) { this.adUnitId = adUnitId; }
-
-		public void LoadAd(AdRequest request) { Load(adUnitId); }
-
-		public void Destroy()
-		{
-		}
+		public void LoadAd(AdRequest request) { Load(); }
 	}
 }

@@ -28,10 +28,8 @@ namespace UnityEngine
 	{
 		public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 		public static int Max(int a, int b) { return Math.Max(a, b); }
-		public static float Max(float a, float b) { return Math.Max(a, b); }
 		public static int Min(params int[] values) { int m = values[0]; foreach (int v in values) m = Math.Min(m, v); return m; }
 		public static int Abs(int v) { return Math.Abs(v); }
-		public static float Abs(float v) { return Math.Abs(v); }
 		public static int Clamp(int v, int min, int max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp(float v, float min, float max) { return v < min ? min : v > max ? max : v; }
 		public static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
