@@ -158,12 +158,7 @@ public class EconomyTests : Session
 	{
 		StartRound();
 		Run("wait 65");
-		StringWriter output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		Run("click Continue");
-		Console.SetOut(console);
-		Assert.Contains("Ad: InterstitialAd shown", output.ToString());
+		Assert.Contains("Ad: InterstitialAd shown", Printed("click Continue"));
 		Assert.True(Shown("Menu"));
 	}
 

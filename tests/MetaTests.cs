@@ -239,12 +239,7 @@ public class MetaTests : Session
 		WinRound();
 		Assert.True(Shown("RateWindow"));
 		Run("click Great");
-		StringWriter output = new StringWriter();
-		TextWriter console = Console.Out;
-		Console.SetOut(output);
-		Run("click Rate");
-		Console.SetOut(console);
-		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=" + Application.identifier, output.ToString());
+		Assert.Contains("OpenURL: https://play.google.com/store/apps/details?id=" + Application.identifier, Printed("click Rate"));
 		Assert.False(Shown("RateWindow"));
 		Assert.Equal(1, PlayerPrefs.GetInt("IsUserClickButtonRate"));
 

@@ -52,6 +52,17 @@ public abstract class Session : IDisposable
 		foreach (string command in commands) Assert.Equal("", Host.Run(command));
 	}
 
+	/// <summary>Runs a command and returns what the game printed meanwhile.</summary>
+	protected static string Printed(string command)
+	{
+		StringWriter output = new StringWriter();
+		TextWriter console = Console.Out;
+		Console.SetOut(output);
+		Run(command);
+		Console.SetOut(console);
+		return output.ToString();
+	}
+
 	protected static GameObject Find(string name)
 	{
 		GameObject go = Host.Find(name);

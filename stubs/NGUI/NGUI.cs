@@ -102,6 +102,7 @@ public class UIScrollView : MonoBehaviour
 
 public class UICenterOnChild : MonoBehaviour
 {
+	/// <summary>Centring only scrolls the view, and nothing is drawn.</summary>
 	public void CenterOn(Transform target)
 	{
 	}
