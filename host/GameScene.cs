@@ -505,8 +505,7 @@ public static class GameScene
 		roulette.theButton = spin.GetComponent<Collider>();
 		spin.freeButton = Label("FreeSpin", spin.transform, "Free spin").gameObject;
 		spin.videoButton = Label("VideoSpin", spin.transform, "Spin for a video").gameObject;
-		spin.crystalsButton = Button("CrystalSpin", spin.transform, () => spin.gameObject.SendMessage("OnClick"));
-		Label("Text", spin.crystalsButton.transform, "Spin for crystals");
+		spin.crystalsButton = Label("CrystalSpin", spin.transform, "Spin for crystals").gameObject;
 
 		// Daily rewards
 		daily.dailyRewardContainer = Obj("DailyRewards", uiRoot, false);
@@ -516,22 +515,18 @@ public static class GameScene
 		daily.useOpenButton = true;
 		daily.closeDailyRewardContainerOnStart = true;
 		daily.rewardsPeriod = DailyRewardsPeriod.Week;
-		// The cells and the rewards stand in the scene, one for one: a generated list would be empty
-		// when a missed day resets the streak before the first cells are made.
+		daily.generateDailyRewards = true;
+		daily.useUIGenerator = true;
 		daily.useTable = true;
 		daily.uiTableScript = Add<UITable>("Days", daily.dailyRewardContainer.transform);
-		for (int day = 1; day <= 7; day++)
-		{
-			DailyRewardItemMono cell = Add<DailyRewardItemMono>("Day" + day, daily.uiTableScript.transform);
-			cell.rewardIcon = Add<UI2DSprite>("Icon", cell.transform);
-			cell.rewardValueLabel = Label("Value", cell.transform);
-			cell.dayLabel = Label("Day", cell.transform);
-			cell.claimedBg = Label("Claimed", cell.transform, "Claimed", false).gameObject;
-			cell.activeBg = Label("Active", cell.transform, "Today", false).gameObject;
-			daily.rewardItemsMono.Add(cell);
-			DailyRewardType type = day < 7 ? DailyRewardType.Money : DailyRewardType.Crystals;
-			daily.dailyRewards.Add(new DailyRewardItem { name = "Day" + day, rewardType = type, rewardValue = day < 7 ? (50 + 50 * day).ToString() : "10" });
-		}
+		daily.rewardItemsContainer = daily.uiTableScript.gameObject;
+		DailyRewardItemMono cell = Add<DailyRewardItemMono>("Day", prefabs);
+		cell.rewardIcon = Add<UI2DSprite>("Icon", cell.transform);
+		cell.rewardValueLabel = Label("Value", cell.transform);
+		cell.dayLabel = Label("Day", cell.transform);
+		cell.claimedBg = Label("Claimed", cell.transform, "Claimed", false).gameObject;
+		cell.activeBg = Label("Active", cell.transform, "Today", false).gameObject;
+		daily.rewardItemPrefab = cell.gameObject;
 		daily.cocScript = daily.uiTableScript.gameObject.AddComponent<UICenterOnChild>();
 		daily.debugCoundownLabel = Label("Countdown", daily.dailyRewardContainer.transform);
 		daily.claimButton = Clickable<ClaimButton>("Claim", daily.dailyRewardContainer.transform);

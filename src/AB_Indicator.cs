@@ -20,6 +20,8 @@ public class AB_Indicator : MonoBehaviour
 	{
 		if (IndicatorController.Instance != null)
 		{
+			// Removed first, so the second call from Start does not subscribe twice.
+			IndicatorController.Instance.OnUpdateIndicator -= UpdateIndicator;
 			IndicatorController.Instance.OnUpdateIndicator += UpdateIndicator;
 			// Requests a refresh so this badge receives the current state.
 			IndicatorController.Instance.UpdateIndicators();

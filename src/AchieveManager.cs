@@ -229,12 +229,12 @@ public class AchieveManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Runs once per install. The "Release1" flag stops it from redrawing the daily set on later
-    /// launches.
+    /// Runs once per install, when the pool is large enough. The "Release1" flag stops it from
+    /// redrawing the daily set on later launches.
     /// </summary>
     void ResetDailyAfterPatch()
     {
-        if (PlayerPrefs.GetInt("Release1", 0) == 0)
+        if (PlayerPrefs.GetInt("Release1", 0) == 0 && allDailyAchieveInfos.Count >= countDailyAchieves)
         {
             PlayerPrefs.DeleteKey("CurrentDailyAchieveInfosNum_" + 0);
             PlayerPrefs.DeleteKey("CurrentDailyAchieveInfosNum_" + 1);
@@ -296,8 +296,8 @@ public class AchieveManager : MonoBehaviour
         usingDailyAchieves = new bool[allDailyAchieveInfos.Count];
         for (int i = 0; i < countDailyAchieves; i++)
         {
-            // Rerolls until it finds an unused index. This ends only because
-            // TryInitDailyAchievements has checked that the pool is large enough.
+            // Rerolls until it finds an unused index. This ends only because both callers have
+            // checked that the pool is large enough.
             do
             {
                 tempInt = Random.Range(0, allDailyAchieveInfos.Count);

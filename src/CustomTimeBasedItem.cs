@@ -93,7 +93,6 @@ public class CustomTimeBasedItem : TimeBasedItem {
 				videoButton.SetActive(false);
 				crystalsButton.SetActive(true);
 				rouletteScript.theButton.enabled = true;
-				rouletteScript.theButton.enabled = false;	
 			}
 		}
 	}

@@ -77,6 +77,7 @@ public class LoadingScreen : MonoBehaviour
 		isShown = false;
         loadingLabel.text = labelPerfix;
         currentPoints = 0;
+        oldValue = 0;
         // Stops the string-started chain that LabelUpdate restarts itself with; that chain is the
         // one a by-name stop can end.
         StopCoroutine("LabelUpdate");
@@ -105,8 +106,8 @@ public class LoadingScreen : MonoBehaviour
         StartCoroutine("LabelUpdate");
     }
 	/// <summary>
-	/// Progress only moves forward; values at or below the last shown value are ignored. For
-	/// example, 0.42 shows "42%".
+	/// Progress only moves forward until Hide; values at or below the last shown value are
+	/// ignored. For example, 0.42 shows "42%".
 	/// </summary>
 	public void UpdateProgress(float value)
 	{

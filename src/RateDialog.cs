@@ -238,9 +238,8 @@ public class RateDialog : MonoBehaviour
 
         ingameTimer += Time.deltaTime;
 
-        // Saves only when the timer lands within 10 ms past a multiple of autoSaveTime, so whether
-        // a save happens depends on frame timing.
-        if ((ingameTimer % autoSaveTime) * 1000 < 10)
+        // Saves in the frame that passes a multiple of autoSaveTime.
+        if ((ingameTimer % autoSaveTime) < Time.deltaTime)
         {
             PlayerPrefs.SetFloat(reminderLastDatePrefabName, ingameTimer);
         }

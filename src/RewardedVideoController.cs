@@ -7,7 +7,7 @@ using UnityEngine.UI;
 /// <summary>
 /// Singleton that owns the coin balance, the reward and lock dialogs and the current lock item.
 /// Dialog-closing handlers are attached to the rewarded video events in Awake and detached in
-/// OnDisable.
+/// OnDestroy.
 /// </summary>
 public class RewardedVideoController : MonoBehaviour
 {
@@ -124,7 +124,7 @@ public class RewardedVideoController : MonoBehaviour
 		AddCurrency(nomoneyRewardAmount, true);
 	}
 
-	private void OnDisable()
+	private void OnDestroy()
 	{
 		AdMob.OnRewardedVideoShown -= CloseRewardDialog;
 		AdMob.OnRewardedVideoShown -= CloseSimpleLockDialog;

@@ -5,6 +5,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using Pet;
 using UnityEngine;
 using Xunit;
@@ -14,6 +15,11 @@ public class MetaTests : Session
 	static Achieve Row(AchieveManager.TypeAchive type)
 	{
 		return AchieveManager.Instance.achieves.Concat(AchieveManager.Instance.achieves_Daily).First(a => a.type == type);
+	}
+
+	static DailyRewardItemMono Day(int day)
+	{
+		return DailyRewardsController.Instance.rewardItemsMono[day - 1];
 	}
 
 	static void WinRound()
@@ -30,9 +36,12 @@ public class MetaTests : Session
 	[Fact]
 	public void AchievementsGrowFromPlayAndTheirTiersAreClaimed()
 	{
+		GameObject badge = Find("AchievementsButton").GetComponent<AB_Indicator>().indicatorIcon;
 		StartRound();
 		Paint(Game.currentToy.toySegments.Length);
-		Run("click Done", "wait 65", "click Continue");
+		Run("click Done", "wait 65");
+		Assert.False(badge.activeSelf);
+		Run("click Continue");
 		Assert.True(Shown("AchievementsButton/Badge"));
 
 		Run("click AchievementsButton");
@@ -102,6 +111,13 @@ public class MetaTests : Session
 			Assert.Equal(DateTime.Now.Date, DateTime.FromBinary(long.Parse(PlayerPrefs.GetString("Current Daily Achieve Date"))).Date);
 		}
 		Assert.All(AchieveManager.Instance.achieves_Daily, a => Assert.Equal(0f, PlayerPrefs.GetFloat("achieve_level_" + a.type)));
+
+		// A first start with a pool of two wakes without drawing.
+		PlayerPrefs.DeleteKey("Release1");
+		GameObject manager = new GameObject("SmallPool");
+		manager.SetActive(false);
+		manager.AddComponent<AchieveManager>().allDailyAchieveInfos = AchieveManager.Instance.allDailyAchieveInfos.Take(2).ToList();
+		Assert.True(Task.Run(() => manager.SetActive(true)).Wait(5000));
 	}
 
 	[Fact]
@@ -124,15 +140,15 @@ public class MetaTests : Session
 			Run("click Spin", "wait 3.5");
 		}
 		Assert.False(Shown("Spin/VideoSpin"));
-		Assert.False(Find("Spin").GetComponent<Collider>().enabled);
+		Assert.True(Shown("Spin/CrystalSpin"));
 
 		Roulette.Instance.roulettePrizes.ForEach(p => p.chance = 0);
 		CustomCurrencyData.Instance.AddCustomCurrency(10 - Crystals);
 		coins = Coins;
-		Run("click CrystalSpin", "wait 3.5");
+		Run("click Spin", "wait 3.5");
 		Assert.Equal(3, Crystals);
 		Assert.Equal(coins + 100, Coins);
-		Run("click CrystalSpin", "wait 3.5");
+		Run("click Spin", "wait 3.5");
 		Assert.Equal(3, Crystals);
 		Assert.Equal(coins + 100, Coins);
 	}
@@ -160,30 +176,31 @@ public class MetaTests : Session
 	public void DailyRewardsAreClaimedDayAfterDayAndAMissedDayStartsOver()
 	{
 		int coins = Coins;
-		Run("click DailyButton", "wait 0.1");
-		Assert.True(Shown("Day1/Active"));
+		Run("click DailyButton", "wait 0.1", "click DailyRewards/Close", "click DailyButton", "wait 0.1");
+		Assert.Equal(7, Find("Days").transform.childCount);
+		Assert.True(Day(1).activeBg.activeInHierarchy);
 		Run("click Claim");
 		Assert.Equal(coins + 100, Coins);
-		Assert.True(Shown("Day1/Claimed"));
+		Assert.True(Day(1).claimedBg.activeInHierarchy);
 		Assert.False(Find("Claim").GetComponent<Collider>().enabled);
 
 		Restart(() => PlayerPrefs.SetString("DailyRewardLastClaimDate", Ago(3600)));
 		Run("click DailyButton", "wait 0.1");
-		Assert.True(Shown("Day1/Claimed"));
-		Assert.True(Shown("Day2/Active"));
+		Assert.True(Day(1).claimedBg.activeInHierarchy);
+		Assert.True(Day(2).activeBg.activeInHierarchy);
 		Run("click Claim");
 		Assert.Equal(coins + 250, Coins);
 
 		Restart(() => PlayerPrefs.SetString("DailyRewardLastClaimDate", Ago(-3600)));
 		Run("click DailyButton", "wait 0.1");
-		Assert.True(Shown("Day2/Claimed"));
-		Assert.False(Shown("Day3/Active"));
+		Assert.True(Day(2).claimedBg.activeInHierarchy);
+		Assert.False(Day(3).activeBg.activeInHierarchy);
 		Assert.False(Find("Claim").GetComponent<Collider>().enabled);
 
 		Restart(() => PlayerPrefs.SetString("DailyRewardLastClaimDate", Ago(2 * 86400)));
 		Run("click DailyButton", "wait 0.1");
-		Assert.False(Shown("Day1/Claimed") || Shown("Day2/Claimed"));
-		Assert.True(Shown("Day1/Active"));
+		Assert.False(Day(1).claimedBg.activeInHierarchy || Day(2).claimedBg.activeInHierarchy);
+		Assert.True(Day(1).activeBg.activeInHierarchy);
 		Assert.True(Find("Claim").GetComponent<Collider>().enabled);
 	}
 
@@ -197,8 +214,8 @@ public class MetaTests : Session
 			PlayerPrefs.SetString("DailyRewardLastClaimDate", Ago(60));
 		});
 		Run("click DailyButton", "wait 0.1");
-		Assert.True(Shown("Day1/Active"));
-		Assert.False(Shown("Day7/Claimed"));
+		Assert.True(Day(1).activeBg.activeInHierarchy);
+		Assert.False(Day(7).claimedBg.activeInHierarchy);
 	}
 
 	[Fact]
@@ -206,6 +223,8 @@ public class MetaTests : Session
 	{
 		Restart(() => PlayerPrefs.SetString("OfflineTimeValue", Ago(1800)));
 		Run("click PiggyButton");
+		Assert.Equal("500 / 1000", Text("Piggy/Money"));
+		Run("resume");
 		Assert.Equal("500 / 1000", Text("Piggy/Money"));
 
 		Restart(() => PlayerPrefs.SetString("OfflineTimeValue", Ago(5 * 3600)));
@@ -306,7 +325,7 @@ public class MetaTests : Session
 	public void InternetTimeComesFromTheAddressOrFallsBackToLocalTime()
 	{
 		DateTime served = new DateTime(2015, 1, 5, 10, 0, 0, DateTimeKind.Utc);
-		InternetTime.url = ServeTime("Mon, 05 Jan 2015 10:00:00 GMT", 4);
+		InternetTime.url = ServeTime("Mon, 05 Jan 2015 10:00:00 GMT", 5);
 		DateTime got = DateTime.MinValue;
 		InternetTime.GetInternetTimeSafe(Game, t => got = t);
 		Run("wait 0.1");
@@ -314,6 +333,7 @@ public class MetaTests : Session
 		got = DateTime.MinValue;
 		InternetTime.GetInternetTimeFast(t => got = t);
 		Assert.Equal(served, got.ToUniversalTime());
+		Assert.Equal(served, InternetTime.GetInternetTimeFast().ToUniversalTime());
 		Assert.True(InternetTime.CheckInternetConnection());
 		bool called = false;
 		Assert.True(InternetTime.CheckInternetConnectionCallback(() => called = true));
@@ -336,7 +356,7 @@ public class MetaTests : Session
 		string tomorrowNoon = DateTime.Today.AddDays(1).AddHours(12).ToUniversalTime().ToString("ddd, dd MMM yyyy HH:mm:ss 'GMT'", System.Globalization.CultureInfo.InvariantCulture);
 		Restart(null, ServeTime(tomorrowNoon, 1));
 		Run("click DailyButton", "wait 0.1");
-		Assert.True(Shown("Day2/Active"));
+		Assert.True(Day(2).activeBg.activeInHierarchy);
 	}
 
 	[Fact]

@@ -140,6 +140,7 @@ namespace Pet {
 				rewardRewardLabel.text = ccd.videoRewardAmount.ToString();
 			}
 
+			ClearTimeBasedItem ();
 			SetTimeBasedItem (customTBI);
 
 			rewardDialogUI.SetActive (true);

@@ -182,11 +182,14 @@ namespace Pet {
 			// wait is over.
 			currentRewardDay = LoadRewardData();
 
-			CheckLastTime ();
-
             GenerateDailyRewards();
 
             CreateDailyRewardItemsUI();
+
+			// Runs once the rewards and cells exist, since a reset updates both.
+			CheckLastTime ();
+			UpdateDailyRewards ();
+			UpdateDailyRewardItemsUI ();
 
             if (!needDragScrollView && dragScrollView != null)
                 dragScrollView.SetActive(false);
@@ -520,6 +523,8 @@ namespace Pet {
 
             if (useUIGenerator)
             {
+                foreach (DailyRewardItemMono item in rewardItemsMono)
+                    Destroy(item.gameObject);
                 rewardItemsMono.Clear();
 
                 // Assumes that dailyRewards has at least rewardsPeriod entries.

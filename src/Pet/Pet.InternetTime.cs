@@ -24,7 +24,7 @@ namespace Pet
 
         static IEnumerator SetRequest(Action<DateTime> callback)
         {
-            UnityWebRequest www = new UnityWebRequest(url);
+            using UnityWebRequest www = new UnityWebRequest(url);
             www.downloadHandler = new DownloadHandlerBuffer();
 
             // Waits for the response before reading headers; the date header only exists once the
@@ -63,8 +63,12 @@ namespace Pet
             {
                 string ddd = url;
 
-                UnityWebRequest www = new UnityWebRequest(ddd);
+                using UnityWebRequest www = new UnityWebRequest(ddd);
                 www.downloadHandler = new DownloadHandlerBuffer();
+
+                // Blocks until the answer, or the failure, is in.
+                www.Send();
+                while (!www.isDone) { }
 
                 if (www.isError)
                 {
@@ -98,6 +102,7 @@ namespace Pet
                 WWWForm form = new WWWForm();
 
                 WWW www = new WWW(url, form);
+                while (!www.isDone) { }
                 if (www.error != null)
                 {
                     print(www.error);

@@ -66,7 +66,9 @@ namespace Pet
                 // moved backwards.
                 currentMoney = Mathf.Clamp(currentMoney, 0, maxMoney);
 
-                PlayerPrefs.SetInt(offlineCashPrefKey, currentMoney);
+                // The time is saved with the money, so a second run without a pause between
+                // credits nothing twice.
+                SetOfflineTime();
             }
 
             if (currentMoney == 0)

@@ -15,7 +15,7 @@ namespace UnityEngine.Networking
 	{
 	}
 
-	public class UnityWebRequest
+	public class UnityWebRequest : IDisposable
 	{
 		internal static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
 
@@ -36,6 +36,22 @@ namespace UnityEngine.Networking
 		{
 			request = client.GetAsync(url);
 			return new Operation(this);
+		}
+
+		/// <summary>True once the answer, or the failure, is in; the request runs meanwhile.</summary>
+		public bool isDone
+		{
+			get
+			{
+				if (request == null || !request.IsCompleted) return false;
+				Finish();
+				return true;
+			}
+		}
+
+		public void Dispose()
+		{
+			if (response != null) response.Dispose();
 		}
 
 		public string GetResponseHeader(string name)
@@ -90,17 +106,32 @@ namespace UnityEngine
 	{
 	}
 
-	/// <summary>A form request: with a WWWForm the engine sends a POST, and this waits for its answer.</summary>
+	/// <summary>
+	/// A form request: with a WWWForm the engine sends a POST. As in the engine it runs meanwhile;
+	/// until isDone there is no error, no text and no header.
+	/// </summary>
 	public class WWW
 	{
+		readonly Task request;
+
 		public WWW(string url, WWWForm form)
 		{
 			responseHeaders = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			text = "";
+			request = Task.Run(() => Fetch(url));
+		}
+
+		public bool isDone { get { return request.IsCompleted; } }
+
+		void Fetch(string url)
+		{
 			try
 			{
 				var response = Networking.UnityWebRequest.client.PostAsync(url, new ByteArrayContent(new byte[0])).GetAwaiter().GetResult();
-				foreach (var header in response.Headers) responseHeaders[header.Key] = string.Join(", ", header.Value);
+				var headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+				foreach (var header in response.Headers) headers[header.Key] = string.Join(", ", header.Value);
 				text = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+				responseHeaders = headers;
 				if (!response.IsSuccessStatusCode) error = (int)response.StatusCode + " " + response.ReasonPhrase;
 			}
 			catch (Exception e)
