@@ -178,7 +178,7 @@ public class RewardedVideoController : MonoBehaviour
 		{
 			currencyLabels[i].text = showedCurrencyValue.ToString();
 		}
-		if (dontUseMultipliers && (bool)multiplierLabel)
+		if (dontUseMultipliers && multiplierLabel)
 		{
 			multiplierLabel.transform.parent.gameObject.SetActive(false);
 		}
@@ -186,9 +186,9 @@ public class RewardedVideoController : MonoBehaviour
 
 	private void Start()
 	{
-		if (RewardedVideoController.OnRewardedVideoControllerLoad != null)
+		if (OnRewardedVideoControllerLoad != null)
 		{
-			RewardedVideoController.OnRewardedVideoControllerLoad();
+			OnRewardedVideoControllerLoad();
 		}
 		CheckForVideoRewardIncrease();
 	}
@@ -202,7 +202,7 @@ public class RewardedVideoController : MonoBehaviour
 	{
 		if (AdMob.Instance != null && !AdMob.Instance.useRewardBasedVideo)
 		{
-			base.gameObject.SetActive(false);
+			gameObject.SetActive(false);
 		}
 	}
 
@@ -288,7 +288,7 @@ public class RewardedVideoController : MonoBehaviour
 							// (startVideoRewardAmount/2)*num*multiplier, with integer halving
 							// first. Defaults at num 3, multiplier 1.25: 500*2 + 1000*3.75 = 4750.
 							// num advances only on Shop items.
-							listItem.price = (lockItem.price = freeRewardAmount * (num - 1) + (int)((float)(startVideoRewardAmount / 2) * ((float)num * num3)));
+							listItem.price = (lockItem.price = freeRewardAmount * (num - 1) + (int)((startVideoRewardAmount / 2) * (num * num3)));
 						}
 						num++;
 					}
@@ -301,7 +301,7 @@ public class RewardedVideoController : MonoBehaviour
 
 	private void InitAudioSource()
 	{
-		aSource = base.gameObject.AddComponent<AudioSource>();
+		aSource = gameObject.AddComponent<AudioSource>();
 		aSource.spatialBlend = 0f;
 	}
 
@@ -309,7 +309,7 @@ public class RewardedVideoController : MonoBehaviour
 	{
 		// While the current item uses a global lock, this clears it and returns without selecting
 		// the new item.
-		if ((bool)currentLockItem && currentLockItem.useGlobalLock)
+		if (currentLockItem && currentLockItem.useGlobalLock)
 		{
 			ClearLockItem();
 			return;
@@ -328,7 +328,7 @@ public class RewardedVideoController : MonoBehaviour
 		}
 		// The label updates only when itemIndex-1 indexes itemsRewardMultiplier. Indexes of
 		// category 1 and up (100+) fall outside the default seven entries.
-		if (!dontUseMultipliers && item.itemIndex != 1 && (bool)multiplierLabel && item.itemIndex - 1 > 0 && item.itemIndex - 1 < itemsRewardMultiplier.Length)
+		if (!dontUseMultipliers && item.itemIndex != 1 && multiplierLabel && item.itemIndex - 1 > 0 && item.itemIndex - 1 < itemsRewardMultiplier.Length)
 		{
 			multiplierLabel.text = itemsRewardMultiplier[item.itemIndex - 1].ToString();
 			multiplierLabel.transform.parent.gameObject.SetActive(true);
@@ -337,7 +337,7 @@ public class RewardedVideoController : MonoBehaviour
 
 	public void ClearLockItem()
 	{
-		if ((bool)currentLockItem)
+		if (currentLockItem)
 		{
 			AdMob.OnRewardedVideoShown -= currentLockItem.Unlock;
 			currentLockItem = null;
@@ -352,7 +352,7 @@ public class RewardedVideoController : MonoBehaviour
 
 	private void ClearTimeBasedItem()
 	{
-		if ((bool)currentTimeBasedItem)
+		if (currentTimeBasedItem)
 		{
 			AdMob.OnRewardedVideoShown -= currentTimeBasedItem.OnVideoShown;
 			currentTimeBasedItem = null;
@@ -361,7 +361,7 @@ public class RewardedVideoController : MonoBehaviour
 
 	public void ShowVideoBanner()
 	{
-		if ((bool)AdMob.Instance)
+		if (AdMob.Instance)
 		{
 			AdMob.Instance.ShowVideoBanner();
 		}
@@ -424,7 +424,7 @@ public class RewardedVideoController : MonoBehaviour
 		{
 			shopLockUI.SetActive(false);
 		}
-		if ((bool)multiplierLabel)
+		if (multiplierLabel)
 		{
 			multiplierLabel.transform.parent.gameObject.SetActive(false);
 		}
@@ -439,7 +439,7 @@ public class RewardedVideoController : MonoBehaviour
 	{
 		simpleLockDialogUI.SetActive(false);
 		// Globally locked items stay selected after the dialog closes.
-		if ((bool)currentLockItem && !currentLockItem.useGlobalLock)
+		if (currentLockItem && !currentLockItem.useGlobalLock)
 		{
 			ClearLockItem();
 		}
@@ -599,9 +599,9 @@ public class RewardedVideoController : MonoBehaviour
 	public int AddCurrency(int value, bool isAddAchievement = true)
 	{
 		// Listeners hear the amount before the balance changes. Negative values subtract.
-		if (RewardedVideoController.OnCurrencyChange != null)
+		if (OnCurrencyChange != null)
 		{
-			RewardedVideoController.OnCurrencyChange(value);
+			OnCurrencyChange(value);
 		}
 		// At max(100, |value|) per second, the counter animates any change in about one second at
 		// most.
@@ -634,10 +634,10 @@ public class RewardedVideoController : MonoBehaviour
 
 	private void UpdateCurrencyUI()
 	{
-		if (showedCurrencyValue != (float)currency)
+		if (showedCurrencyValue != currency)
 		{
 			// Gaps of 1000 or more switch the counter to 10000 per second.
-			if (Math.Abs(showedCurrencyValue - (float)currency) >= 1000f)
+			if (Math.Abs(showedCurrencyValue - currency) >= 1000f)
 			{
 				currencyUpdateSpeed = 10000f;
 			}

@@ -26,7 +26,7 @@ public class RouletteManager : MonoBehaviour
             {
                 // Random mode gives every item an equal integer share: 3 items get 33 each, 99 in
                 // total, so a draw of 99 falls back to prize 0.
-                item.chance = (int)(100 / items.Length);
+                item.chance = 100 / items.Length;
                 item.SetRandomQuantuty();
             }
 
@@ -41,7 +41,7 @@ public class RouletteManager : MonoBehaviour
 
             // The rotation is negative, so that spinning the wheel to +val brings this prize to
             // the reference point.
-            GameObject instance = Instantiate(prefab, roulette.gameObject.transform.position, Quaternion.Euler(0, 0, -val), roulette.gameObject.transform) as GameObject;
+            GameObject instance = Instantiate(prefab, roulette.gameObject.transform.position, Quaternion.Euler(0, 0, -val), roulette.gameObject.transform);
             instance.name = "Prize" + (compt + 1);
             // Instantiate somewhere in the dish
             RoulettePrize roulettePrize = instance.GetComponent<RoulettePrize>();

@@ -60,7 +60,7 @@ namespace Pet
             {
                 // Elapsed seconds are converted at an hourly rate: 1800 s at 1000 per hour adds
                 // 500.
-                float amount = (float)difference.TotalSeconds * (float)moneyPerHour / 3600;
+                float amount = (float)difference.TotalSeconds * moneyPerHour / 3600;
                 currentMoney += (int)amount;
                 // The clamp also absorbs a negative total, which can happen when the clock has
                 // moved backwards.
@@ -147,7 +147,7 @@ namespace Pet
             {
                 // maxMoney is at least moneyPerHour for levels of 1 or more, so the divisor is
                 // nonzero unless moneyPerHour is 0.
-                moneySlider.fillAmount = (float)currentMoney / (float)maxMoney;
+                moneySlider.fillAmount = (float)currentMoney / maxMoney;
             }
         }
 
