@@ -132,16 +132,12 @@ public class Achieve : MonoBehaviour
 	
 	public string TimeParser(float val)
 	{
-		string retVal = string.Empty;
-
 		// Example: 3725 seconds gives "1:02:05". Hours are not capped.
 		int s = ((int)val) % 60;
 		int m = (int)((val) / 60) % 60;
 		int h = (int)(((val) / 60) / 60);
 
-		retVal = h + ":" + m.ToString("00") + ":" + s.ToString("00");
-
-		return retVal;
+		return h + ":" + m.ToString("00") + ":" + s.ToString("00");
 	}
 
 	public void UpdateUI()

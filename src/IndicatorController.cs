@@ -69,8 +69,6 @@ public class IndicatorController : MonoBehaviour
 
 	public bool IsHaveBonuses()
 	{
-		bool isHaveBonuses = false;
-
-		return isHaveBonuses;
+		return false;
 	}
 }

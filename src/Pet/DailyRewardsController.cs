@@ -308,9 +308,7 @@ namespace Pet {
 
 		private int LoadRewardData()
 		{
-			int lastDay = PlayerPrefs.GetInt(prefKey, 0);
-
-			return lastDay;
+			return PlayerPrefs.GetInt(prefKey, 0);
 		}
 
 		private void CheckLastTime()

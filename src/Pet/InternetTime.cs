@@ -61,9 +61,7 @@ namespace Pet
         {
             try
             {
-                string ddd = url;
-
-                using UnityWebRequest www = new UnityWebRequest(ddd);
+                using UnityWebRequest www = new UnityWebRequest(url);
                 www.downloadHandler = new DownloadHandlerBuffer();
 
                 // Blocks until the answer, or the failure, is in.
@@ -140,16 +138,13 @@ namespace Pet
         /// </summary>
         public static bool CheckInternetConnection()
         {
-            string HtmlText = url;
-            System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(HtmlText);
+            System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
 
             try
             {
                 using (var response = (System.Net.HttpWebResponse)Request.GetResponse())
                 {
-                    bool b = ((int)response.StatusCode < 299) && ((int)response.StatusCode >= 200);
-
-                    if (b)
+                    if (((int)response.StatusCode < 299) && ((int)response.StatusCode >= 200))
                     {
                         return true;
                     }
@@ -169,16 +164,13 @@ namespace Pet
         /// </summary>
         public static bool CheckInternetConnectionCallback(Action callback)
         {
-            string HtmlText = url;
-            System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(HtmlText);
+            System.Net.HttpWebRequest Request = (System.Net.HttpWebRequest)System.Net.WebRequest.Create(url);
 
             try
             {
                 using (var response = (System.Net.HttpWebResponse)Request.GetResponse())
                 {
-                    bool b = ((int)response.StatusCode < 299) && ((int)response.StatusCode >= 200);
-
-                    if (b)
+                    if (((int)response.StatusCode < 299) && ((int)response.StatusCode >= 200))
                     {
                         if (callback != null)
                         {
