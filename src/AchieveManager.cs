@@ -348,8 +348,8 @@ public class AchieveManager : MonoBehaviour
 
         // With no saved date, the default MinValue never equals today, so the first launch always
         // draws a new set.
-        string filePath = PlayerPrefs.GetString(prefTimeKey, System.DateTime.MinValue.ToBinary().ToString());
-        long tempLong = System.Convert.ToInt64(filePath);
+        string savedDate = PlayerPrefs.GetString(prefTimeKey, System.DateTime.MinValue.ToBinary().ToString());
+        long tempLong = System.Convert.ToInt64(savedDate);
         System.DateTime oldDate = System.DateTime.FromBinary(tempLong);
 
         DebugLog(oldDate.ToShortDateString());

@@ -660,17 +660,17 @@ public class GameController : MonoBehaviour {
 		yield return new WaitForSeconds (0.4f);
 		UIManager.Instance.levelupScreen.SetActive (true);
 		soundLevelUp.Play ();
-		int l = 50;
+		int reward = levelupReward;
 		// Levels past the end of the table pay 400 plus 50 per extra level; with 10 entries, level
 		// 12 pays 500. Otherwise the table is indexed by the new level.
 		if (playerLevel >= levelupRewards.Length) {
-			l = 400 + 50 * (playerLevel - levelupRewards.Length);
+			reward = 400 + 50 * (playerLevel - levelupRewards.Length);
 		} else {
-			l = levelupRewards [playerLevel];
+			reward = levelupRewards [playerLevel];
 		}
-		RewardedVideoController.Instance.AddCurrency (l, true);
+		RewardedVideoController.Instance.AddCurrency (reward, true);
 
-		lvlUpText.text = ("+" + l);
+		lvlUpText.text = ("+" + reward);
 	}
 
 	public void AddPlaceBonus(int x2 = 1){

@@ -48,8 +48,8 @@ public class RateDialog : MonoBehaviour
 
     public bool canShowInRuntime = true;
 
-    string reminderLastDatePrefabName = "RateDialogReminderLastDate";
-    string reminderShowCountPrefabName = "RateDialogReminderShowCount";
+    string reminderLastDatePrefKey = "RateDialogReminderLastDate";
+    string reminderShowCountPrefKey = "RateDialogReminderShowCount";
 
     void Awake()
     {
@@ -72,16 +72,16 @@ public class RateDialog : MonoBehaviour
 
     void CheckShowCounts()
     {
-        showCounts = PlayerPrefs.GetInt(reminderShowCountPrefabName, 0);
+        showCounts = PlayerPrefs.GetInt(reminderShowCountPrefKey, 0);
         CheckCurrentShowTime();
 
         if (timeCountType == TimeCountType.Both)
         {
             // The reference date is written only before the first show, which starts the
             // wall-clock countdown.
-            if (showCounts == 0 && !PlayerPrefs.HasKey(reminderLastDatePrefabName))
+            if (showCounts == 0 && !PlayerPrefs.HasKey(reminderLastDatePrefKey))
             {
-                PlayerPrefs.SetString(reminderLastDatePrefabName, DateTime.Now.ToBinary().ToString());
+                PlayerPrefs.SetString(reminderLastDatePrefKey, DateTime.Now.ToBinary().ToString());
             }
         }
         else if (timeCountType == TimeCountType.InGame)
@@ -115,7 +115,7 @@ public class RateDialog : MonoBehaviour
 
             // Without a stored date, the default equals now, so the difference check below is
             // skipped.
-            long temp = Convert.ToInt64(PlayerPrefs.GetString(reminderLastDatePrefabName, currentDate.ToBinary().ToString()));
+            long temp = Convert.ToInt64(PlayerPrefs.GetString(reminderLastDatePrefKey, currentDate.ToBinary().ToString()));
             oldDate = DateTime.FromBinary(temp);
 
             if (oldDate != currentDate)
@@ -132,7 +132,7 @@ public class RateDialog : MonoBehaviour
         {
             // In InGame mode, the same pref key holds a float of accumulated play seconds rather
             // than a date.
-            ingameTimer = PlayerPrefs.GetFloat(reminderLastDatePrefabName);
+            ingameTimer = PlayerPrefs.GetFloat(reminderLastDatePrefKey);
         }
         else if (timeCountType == TimeCountType.Offline)
         {
@@ -200,14 +200,14 @@ public class RateDialog : MonoBehaviour
         // Resets the reference to the current moment, so the next wall-clock wait starts from this
         // show.
         oldDate = currentDate;
-        PlayerPrefs.SetString(reminderLastDatePrefabName, currentDate.ToBinary().ToString());
-        PlayerPrefs.SetInt(reminderShowCountPrefabName, showCounts);
+        PlayerPrefs.SetString(reminderLastDatePrefKey, currentDate.ToBinary().ToString());
+        PlayerPrefs.SetInt(reminderShowCountPrefKey, showCounts);
 
         // The play timer restarts from zero after each show.
         if (timeCountType == TimeCountType.InGame)
         {
             ingameTimer = 0f;
-            PlayerPrefs.SetFloat(reminderLastDatePrefabName, 0);
+            PlayerPrefs.SetFloat(reminderLastDatePrefKey, 0);
         }
 
         if (StarsRateController.Instance != null)
@@ -241,7 +241,7 @@ public class RateDialog : MonoBehaviour
         // Saves in the frame that passes a multiple of autoSaveTime.
         if ((ingameTimer % autoSaveTime) < Time.deltaTime)
         {
-            PlayerPrefs.SetFloat(reminderLastDatePrefabName, ingameTimer);
+            PlayerPrefs.SetFloat(reminderLastDatePrefKey, ingameTimer);
         }
 
         if (!dialogOpened && canShowInRuntime)

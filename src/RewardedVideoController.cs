@@ -229,14 +229,14 @@ public class RewardedVideoController : MonoBehaviour
 		{
 			// Multipliers are assigned by position within each category. Items past the end of
 			// itemsRewardMultiplier keep their previous multiplier and log an error.
-			int num = 0;
+			int multiplierIndex = 0;
 			foreach (ListItem listItem in lockItems[i].listItems)
 			{
 				listItem.useMultiplier = !dontUseMultipliers;
-				if (num < itemsRewardMultiplier.Length)
+				if (multiplierIndex < itemsRewardMultiplier.Length)
 				{
-					listItem.multiplier = itemsRewardMultiplier[num];
-					num++;
+					listItem.multiplier = itemsRewardMultiplier[multiplierIndex];
+					multiplierIndex++;
 				}
 				else
 				{
@@ -260,39 +260,39 @@ public class RewardedVideoController : MonoBehaviour
 		{
 			for (int i = 0; i < lockItems.Count; i++)
 			{
-				// num is the price step and num2 the position used for itemIndex. Both start at 2
-				// when a category has fewer items than there are multipliers. Example: third item
-				// of a short list in category 1 gets itemIndex 100 + 4 = 104.
-				int num = 1;
-				int num2 = 1;
+				// priceStep and position, which gives itemIndex, both start at 2 when a category has
+				// fewer items than there are multipliers. Example: third item of a short list in
+				// category 1 gets itemIndex 100 + 4 = 104.
+				int priceStep = 1;
+				int position = 1;
 				if (lockItems[i].listItems.Count < itemsRewardMultiplier.Length)
 				{
-					num++;
-					num2++;
+					priceStep++;
+					position++;
 				}
 				foreach (ListItem listItem in lockItems[i].listItems)
 				{
 					LockItem lockItem = listItem.lockItem;
-					lockItem.itemIndex = i * 100 + num2;
+					lockItem.itemIndex = i * 100 + position;
 					lockItem.InitLockItem();
 					if (lockItem.typeLock == TypeOfLock.Shop)
 					{
 						if (autogenerateShopPrices)
 						{
-							float num3 = 1f;
+							float multiplier = 1f;
 							if (listItem.useMultiplier)
 							{
-								num3 = listItem.multiplier;
+								multiplier = listItem.multiplier;
 							}
-							// Price = freeRewardAmount*(num-1) +
-							// (startVideoRewardAmount/2)*num*multiplier, with integer halving
-							// first. Defaults at num 3, multiplier 1.25: 500*2 + 1000*3.75 = 4750.
-							// num advances only on Shop items.
-							listItem.price = (lockItem.price = freeRewardAmount * (num - 1) + (int)((startVideoRewardAmount / 2) * (num * num3)));
+							// Price = freeRewardAmount*(priceStep-1) +
+							// (startVideoRewardAmount/2)*priceStep*multiplier, with integer
+							// halving first. Defaults at priceStep 3, multiplier 1.25:
+							// 500*2 + 1000*3.75 = 4750. priceStep advances only on Shop items.
+							listItem.price = (lockItem.price = freeRewardAmount * (priceStep - 1) + (int)((startVideoRewardAmount / 2) * (priceStep * multiplier)));
 						}
-						num++;
+						priceStep++;
 					}
-					num2++;
+					position++;
 				}
 			}
 		}

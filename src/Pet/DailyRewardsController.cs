@@ -533,10 +533,10 @@ namespace Pet {
                     DailyRewardItem reward = dailyRewards[i];
 
                     GameObject rewardItemObj = NGUITools.AddChild(rewardItemsContainer, rewardItemPrefab);
-                    DailyRewardItemMono rewardSprite = rewardItemObj.GetComponent<DailyRewardItemMono>();
-                    rewardSprite.InitItem(currentDay, reward.rewardIcon, reward.rewardClaimed, reward.rewardActive, reward.rewardValue);
+                    DailyRewardItemMono rewardItemMono = rewardItemObj.GetComponent<DailyRewardItemMono>();
+                    rewardItemMono.InitItem(currentDay, reward.rewardIcon, reward.rewardClaimed, reward.rewardActive, reward.rewardValue);
 
-                    rewardItemsMono.Add(rewardSprite);
+                    rewardItemsMono.Add(rewardItemMono);
                 }
 
                 needToBeCentered = true;
@@ -556,8 +556,8 @@ namespace Pet {
 
                     DailyRewardItem reward = dailyRewards[i];
 
-                    DailyRewardItemMono rewardSprite = rewardItemsMono[i];
-                    rewardSprite.InitItem(currentDay, reward.rewardIcon, reward.rewardClaimed, reward.rewardActive, reward.rewardValue);
+                    DailyRewardItemMono rewardItemMono = rewardItemsMono[i];
+                    rewardItemMono.InitItem(currentDay, reward.rewardIcon, reward.rewardClaimed, reward.rewardActive, reward.rewardValue);
                 }
             }
         }
